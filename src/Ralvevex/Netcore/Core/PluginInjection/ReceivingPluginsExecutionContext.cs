@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Ralvevex.Netcore.Plugins.ExecutionContexts;
+using Ralvevex.Netcore.Plugins.Interfaces;
+using Ralvevex.Netcore.Plugins.Models;
+using Ralvevex.Netcore.Utils.Exceptions.Plugins;
+
+namespace Ralvevex.Netcore.Core.PluginInjection
+{
+    public class ReceivingPluginsExecutionContext
+    {
+        private List<ICommunityReceivingPlugin> _receivingPlugins;
+        private object _pluginPayload;
+
+        public ReceivingPluginsExecutionContext()
+        {
+            _receivingPlugins = new List<ICommunityReceivingPlugin>();
+            _pluginPayload = null;
+        }
+
+        public void Execute(Type targetType, MethodInfo targetMethod)
+        {
+            try
+            {
+                // Plugins run in registration order, all sharing the same payload; each result
+                // becomes the current flow's context, so after the loop only the last plugin's
+                // result is readable through GetContext.
+                _receivingPlugins.ForEach(receivePlugin =>
+                    ExecutionResultContextRegistry.AddContext(
+                        receivePlugin.Execute(_pluginPayload, new ExecutionTarget(targetType, targetMethod)))
+                );
+            }
+            catch (Exception e)
+            {
+                // Only the inner exception is kept as the cause, so the stack of the failing
+                // plugin call itself is not attached; the first failing plugin stops the remaining
+                // ones.
+                throw new PluginOperationException(e.Message, e.InnerException);
+            }
+        }
+
+        public object GetPluginPayload()
+        {
+            return _pluginPayload;
+        }
+
+        public void AddPluginImplementation(ICommunityReceivingPlugin receivePlugin)
+        {
+            if (receivePlugin == null)
+            {
+                throw new ArgumentNullException(nameof(receivePlugin));
+            }
+
+            _receivingPlugins.Add(receivePlugin);
+        }
+
+        public void SetPluginPayload(object pluginPayload)
+        {
+            _pluginPayload = pluginPayload;
+        }
+    }
+}
