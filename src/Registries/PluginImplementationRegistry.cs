@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using Ralvevex.Netcore.Plugins.Interfaces;
-using Ralvevex.Netcore.Utils.Exceptions.Plugins;
+using Ralvevex.Netcore.Plugins.Exceptions;
 using Ralvevex.Netcore.Plugins.Settings;
 
 namespace Ralvevex.Netcore.Plugins.Registries

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ralvevex.Netcore.Plugins.Interfaces;
 using Ralvevex.Netcore.Plugins.Settings;
-using Ralvevex.Netcore.Utils.Exceptions.Plugins;
+using Ralvevex.Netcore.Plugins.Exceptions;
 
 namespace Ralvevex.Netcore.Plugins.Registries
 {

@@ -4,7 +4,7 @@ using System.Reflection;
 using Ralvevex.Netcore.Plugins.ExecutionContexts;
 using Ralvevex.Netcore.Plugins.Interfaces;
 using Ralvevex.Netcore.Plugins.Models;
-using Ralvevex.Netcore.Utils.Exceptions.Plugins;
+using Ralvevex.Netcore.Plugins.Exceptions;
 
 namespace Ralvevex.Netcore.Core.PluginInjection
 {
@@ -33,10 +33,9 @@ namespace Ralvevex.Netcore.Core.PluginInjection
             }
             catch (Exception e)
             {
-                // Only the inner exception is kept as the cause, so the stack of the failing
-                // plugin call itself is not attached; the first failing plugin stops the remaining
-                // ones.
-                throw new PluginOperationException(e.Message, e.InnerException);
+                // The failing plugin's exception is kept as the cause; the first failing plugin
+                // stops the remaining ones.
+                throw new PluginOperationException(e.Message, e);
             }
         }
 
