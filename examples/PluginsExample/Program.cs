@@ -66,8 +66,9 @@ namespace Ralvevex.Netcore.Plugins.Examples
         public static async Task Main()
         {
             // Receiving plugin
-            PluginRegistry.RegisterReceivingPlugin<LoggingPlugin>();
-            Console.WriteLine($"receiving plugin: {PluginRegistry.ResolveReceivingPlugin().PluginId}");
+            PluginRegistry.RegisterReceivingPlugin<LoggingPlugin, LoggingSettings>(new LoggingSettings { PluginId = "logging", PluginLangType = PluginLangType.Netcore });
+            var settings = PluginImplementationRegistry.GetPluginConfiguration<LoggingSettings>();
+            Console.WriteLine($"receiving plugin: {PluginRegistry.ResolveReceivingPlugin().PluginId}, settings: {settings.PluginId} ({settings.PluginLangType})");
 
             // Sending plugins per runtime context id
             var jvmId = Guid.NewGuid();
@@ -91,8 +92,8 @@ namespace Ralvevex.Netcore.Plugins.Examples
                               $"with arguments: {PluginImplementationRegistry.ResolvePluginTransientImplementation<IClock>("18:30").Now()}");
 
             // Plugin settings
-            PluginImplementationRegistry.RegisterPluginConfiguration(new LoggingSettings { PluginId = "logging", PluginLangType = PluginLangType.Netcore });
-            var settings = PluginImplementationRegistry.GetPluginConfiguration<LoggingSettings>();
+            PluginImplementationRegistry.RegisterPluginConfiguration(new LoggingSettings { PluginId = "logging-v2", PluginLangType = PluginLangType.Python });
+            settings = PluginImplementationRegistry.GetPluginConfiguration<LoggingSettings>();
             Console.WriteLine($"settings: {settings.PluginId} ({settings.PluginLangType})");
 
             // Running receiving plugins

@@ -1,4 +1,5 @@
 using System;
+using Ralvevex.Netcore.Plugins.Enums;
 using Ralvevex.Netcore.Plugins.Exceptions;
 using Ralvevex.Netcore.Plugins.Interfaces;
 using Ralvevex.Netcore.Plugins.Registries;
@@ -39,6 +40,16 @@ namespace Ralvevex.Netcore.Plugins.Tests
         {
             Assert.False(PluginRegistry.HasReceivingPlugin);
             Assert.Throws<PluginResolvingException>(() => PluginRegistry.ResolveReceivingPlugin());
+        }
+
+        [Fact]
+        public void ReceivingPluginSettingsAreKept()
+        {
+            var settings = new EchoSettings { PluginId = "echo", PluginLangType = PluginLangType.Python };
+
+            PluginRegistry.RegisterReceivingPlugin<EchoPlugin, EchoSettings>(settings);
+
+            Assert.Same(settings, PluginImplementationRegistry.GetPluginConfiguration<EchoSettings>());
         }
 
         [Fact]
