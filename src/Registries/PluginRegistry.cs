@@ -51,16 +51,11 @@ namespace Ralvevex.Netcore.Plugins.Registries
             // The volatile field is read once, so the checks and the value below come from the
             // same entry.
             SendingPluginCacheEntry cache = _sendingCache;
-
-            if (_useTransientPlugins)
-            {
-                plugin = (ICommunitySendingPlugin)Activator.CreateInstance(cache.Type);
-                return true;
-            }
+            bool transient = _useTransientPlugins;
 
             // The cache holds one entry: the last registered or last resolved context. A hit skips
             // the dictionary lookup.
-            if (cache is { HasValue: true, Key: var key } 
+            if (!transient && cache is { HasValue: true, Key: var key } 
                 && key.Equals(runtimeContextId))
             {
                 plugin = cache.Value;
@@ -72,6 +67,13 @@ namespace Ralvevex.Netcore.Plugins.Registries
 
             if (snap != null && snap.TryGetValue(runtimeContextId, out plugin))
             {
+                // In transient mode each call gets a new instance of the type registered for the id.
+                if (transient)
+                {
+                    plugin = (ICommunitySendingPlugin)Activator.CreateInstance(plugin.GetType());
+                    return true;
+                }
+
                 var fresh = new SendingPluginCacheEntry
                 {
                     Key = runtimeContextId,

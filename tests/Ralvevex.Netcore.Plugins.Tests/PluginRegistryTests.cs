@@ -73,6 +73,24 @@ namespace Ralvevex.Netcore.Plugins.Tests
         }
 
         [Fact]
+        public void TransientSendingPluginsAreNewInstancesOfTheIdsOwnType()
+        {
+            PluginRegistry.RegisterSendingPlugin<JvmSender>(JvmId);
+            PluginRegistry.RegisterSendingPlugin<PySender>(PyId);
+            PluginRegistry.Freeze(true);
+
+            Assert.True(PluginRegistry.TryGetSendingPlugin(JvmId, out var jvm));
+            Assert.True(PluginRegistry.TryGetSendingPlugin(JvmId, out var jvmAgain));
+            Assert.IsType<JvmSender>(jvm);
+            Assert.IsType<JvmSender>(jvmAgain);
+            Assert.NotSame(jvm, jvmAgain);
+            Assert.True(PluginRegistry.TryGetSendingPlugin(PyId, out var py));
+            Assert.IsType<PySender>(py);
+            Assert.False(PluginRegistry.TryGetSendingPlugin(Guid.NewGuid(), out var none));
+            Assert.Null(none);
+        }
+
+        [Fact]
         public void ResetForgetsEveryPlugin()
         {
             PluginRegistry.RegisterReceivingPlugin<EchoPlugin>();
