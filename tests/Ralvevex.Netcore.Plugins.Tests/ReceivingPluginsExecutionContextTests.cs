@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 using Ralvevex.Netcore.Core.PluginInjection;
 using Ralvevex.Netcore.Plugins.Exceptions;
 using Ralvevex.Netcore.Plugins.ExecutionContexts;
@@ -32,6 +35,11 @@ namespace Ralvevex.Netcore.Plugins.Tests
 
             ReceivingPluginsExecutionContextRegistry.Clear();
             ExecutionResultContextRegistry.Clear();
+
+            // Nothing the run added stays in the result registry's map after Clear.
+            var map = (IDictionary)typeof(ExecutionResultContextRegistry)
+                .GetField("_map", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(echo.Returned, map.Values.Cast<object>());
         }
 
         [Fact]

@@ -24,12 +24,20 @@ namespace Ralvevex.Netcore.Core.PluginInjection
             try
             {
                 // Plugins run in registration order, all sharing the same payload; each result
-                // becomes the current flow's context, so after the loop only the last plugin's
-                // result is readable through GetContext.
+                // becomes the current flow's context and the previous plugin's result is removed,
+                // so after the loop only the last plugin's result is kept and readable through
+                // GetContext.
+                bool added = false;
                 _receivingPlugins.ForEach(receivePlugin =>
-                    ExecutionResultContextRegistry.AddContext(
-                        receivePlugin.Execute(_pluginPayload, new ExecutionTarget(targetType, targetMethod)))
-                );
+                {
+                    var result = receivePlugin.Execute(_pluginPayload, new ExecutionTarget(targetType, targetMethod));
+                    if (added)
+                    {
+                        ExecutionResultContextRegistry.Clear();
+                    }
+                    ExecutionResultContextRegistry.AddContext(result);
+                    added = true;
+                });
             }
             catch (Exception e)
             {
