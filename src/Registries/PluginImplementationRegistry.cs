@@ -95,12 +95,25 @@ namespace Ralvevex.Netcore.Plugins.Registries
             return default(TSettings);
         }
         
+        /// <summary>
+        /// Keeps the settings under their settings type and also under the plugin type, which is
+        /// the key IsPluginConfigurationAvailable looks up.
+        /// </summary>
+        internal static void RegisterPluginConfiguration<TCommunityPlugin, TSettings>(TSettings settings)
+            where TCommunityPlugin : ICommunityPlugin
+            where TSettings : BasePluginSettings
+        {
+            RegisterPluginConfiguration(settings);
+            _pluginConfigurations[typeof(TCommunityPlugin)] = settings;
+        }
+
         internal static bool IsPluginConfigurationAvailable<TCommunityPlugin>()
         where TCommunityPlugin : ICommunityPlugin
         {
-            // Looks up by the plugin type, while RegisterPluginConfiguration stores by the
-            // settings type, so this is true only when the same type was used as the key.
-            return _pluginConfigurations.ContainsKey(typeof(TCommunityPlugin));
+            // Looks up by the plugin type, under which the plugin's registration keeps its
+            // settings; a plugin registered without settings has none available.
+            return _pluginConfigurations.TryGetValue(typeof(TCommunityPlugin), out var configuration)
+                   && configuration != null;
         }
 
         internal static void RegisterPluginSingletonImplementation<TInterface, TImplementation>()

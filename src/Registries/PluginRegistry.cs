@@ -23,7 +23,7 @@ namespace Ralvevex.Netcore.Plugins.Registries
         /// <summary>
         /// Registering again replaces the previous receiving plugin. The instance is created here
         /// even if transient mode later hands out new ones. The settings are kept by
-        /// PluginImplementationRegistry under TSettings.
+        /// PluginImplementationRegistry under TSettings and under TImplementation.
         /// </summary>
         public static void RegisterReceivingPlugin<TImplementation, TSettings>(TSettings config = null)
             where TImplementation : class, ICommunityReceivingPlugin, new()
@@ -31,7 +31,7 @@ namespace Ralvevex.Netcore.Plugins.Registries
         {
             _receivingPlugin = new TImplementation();
             _receivingPluginType = typeof(TImplementation);
-            PluginImplementationRegistry.RegisterPluginConfiguration(config);
+            PluginImplementationRegistry.RegisterPluginConfiguration<TImplementation, TSettings>(config);
         }
 
         /// <summary>

@@ -50,6 +50,10 @@ namespace Ralvevex.Netcore.Plugins.Tests
             PluginRegistry.RegisterReceivingPlugin<EchoPlugin, EchoSettings>(settings);
 
             Assert.Same(settings, PluginImplementationRegistry.GetPluginConfiguration<EchoSettings>());
+            Assert.True(PluginImplementationRegistry.IsPluginConfigurationAvailable<EchoPlugin>());
+
+            PluginRegistry.RegisterReceivingPlugin<FailingPlugin>();
+            Assert.False(PluginImplementationRegistry.IsPluginConfigurationAvailable<FailingPlugin>());
         }
 
         [Fact]
