@@ -40,7 +40,7 @@ namespace Ralvevex.Netcore.Plugins.Registries
         /// </summary>
         public static ICommunityReceivingPlugin ResolveReceivingPlugin()
         {
-            return _useTransientPlugins 
+            return _useTransientPlugins && _receivingPluginType != null
                     ? (ICommunityReceivingPlugin)Activator.CreateInstance(_receivingPluginType) 
                     : _receivingPlugin ?? throw new PluginResolvingException(
                         $"Instance of type implementing: {typeof(ICommunityReceivingPlugin).FullName} not found.");
@@ -113,7 +113,10 @@ namespace Ralvevex.Netcore.Plugins.Registries
         {
             var plugin = new TImplementation();
             // Dictionary.Add throws ArgumentException for a context id that is already registered.
-            _sendingPlugins.Add(runtimeContextId, plugin);
+            lock (_sendingPlugins)
+            {
+                _sendingPlugins.Add(runtimeContextId, plugin);
+            }
 
             var fresh = new SendingPluginCacheEntry
             {
@@ -133,14 +136,14 @@ namespace Ralvevex.Netcore.Plugins.Registries
         {
             _useTransientPlugins = useTransientPlugins;
 
-            // The keys are copied before the clear below, so ArePluginsRegistredForRuntime keeps
-            // answering afterwards.
-            _registeredKeys = new Guid[_sendingPlugins.Count];
-            _sendingPlugins.Keys.CopyTo(_registeredKeys, 0);
-
             Dictionary<Guid, ICommunitySendingPlugin> snapshot;
             lock (_sendingPlugins)
             {
+                // The keys are copied before the clear below, so ArePluginsRegistredForRuntime keeps
+                // answering afterwards.
+                _registeredKeys = new Guid[_sendingPlugins.Count];
+                _sendingPlugins.Keys.CopyTo(_registeredKeys, 0);
+
                 snapshot = new Dictionary<Guid, ICommunitySendingPlugin>(_sendingPlugins);
                 _sendingPlugins.Clear();
             }
