@@ -74,16 +74,15 @@ namespace Ralvevex.Netcore.Plugins.Registries
                     return true;
                 }
 
-                var fresh = new SendingPluginCacheEntry
+                // The whole entry is replaced, so readers never pair one context's key with
+                // another's plugin.
+                _sendingCache = new SendingPluginCacheEntry
                 {
                     Key = runtimeContextId,
                     Value = plugin,
                     HasValue = true,
                     Type = plugin.GetType()
                 };
-                // The whole entry is replaced, so readers never pair one context's key with
-                // another's plugin.
-                _sendingCache = fresh;
 
                 return true;
             }
@@ -99,8 +98,7 @@ namespace Ralvevex.Netcore.Plugins.Registries
             if (keys == null)
                 return false;
 
-            int count = keys.Length;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
                 if (keys[i] == runtimeContextId)
                     return true;
@@ -118,14 +116,13 @@ namespace Ralvevex.Netcore.Plugins.Registries
                 _sendingPlugins.Add(runtimeContextId, plugin);
             }
 
-            var fresh = new SendingPluginCacheEntry
+            _sendingCache = new SendingPluginCacheEntry
             {
                 Key = runtimeContextId,
                 Value = plugin,
                 HasValue = true,
                 Type = plugin.GetType()
             };
-            _sendingCache = fresh;
         }
 
         /// <summary>
